@@ -78,22 +78,23 @@ namespace ShotgunMod
         [HarmonyPatch(typeof(Gun), "ShootGunRpc")]
         public class Gun_Shoot_Patch
         {
-            static void Prefix(Gun __instance)
+            static void Prefix(Gun __instance, out AudioSource[] __state)
             {
-                // Silences the gun's own firing sound for the original shot. The postfix unmutes
-                // these sources afterwards.
+                // Silences the gun's own firing sound for the original shot. The postfix stops it and
+                // unmutes the sources the game had not muted.
                 var sources = __instance.GetComponentsInChildren<AudioSource>();
+                __state = System.Array.FindAll(sources, source => !source.mute);
                 foreach (var source in sources)
                 {
                     source.mute = true;
                 }
             }
 
-            static void Postfix(Gun __instance)
+            static void Postfix(Gun __instance, AudioSource[] __state)
             {
-                var sources = __instance.GetComponentsInChildren<AudioSource>();
-                foreach (var source in sources)
+                foreach (var source in __state)
                 {
+                    source.Stop();
                     source.mute = false;
                 }
 

@@ -1,5 +1,4 @@
-// Plain stand-in for the BepInEx mod loader (not served): what the plugin calls. Settings keep their defaults
-// (no config file is read); the log goes to the console.
+// Plain stand-in for the BepInEx mod loader (not served): settings keep their defaults; the log goes to the console.
 using System;
 using System.IO;
 using UnityEngine;
@@ -13,7 +12,7 @@ namespace BepInEx
 
     public static class Paths
     {
-        // In the game's folder, the one it is started from.
+        // Under the folder it is started from.
         public static string PluginPath = Path.GetFullPath(Path.Combine("BepInEx", "plugins"));
     }
 

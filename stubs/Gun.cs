@@ -1,5 +1,5 @@
-// Plain stand-in for the game's gun (not served): one projectile along forward through the non-public DoShoot
-// and its own clip on its AudioSources; Shots holds the directions fired.
+// Plain stand-in for the game's gun (not served): one shot along forward through the non-public DoShoot and its
+// own clip on its AudioSources.
 using System.Collections.Generic;
 using UnityEngine;
 

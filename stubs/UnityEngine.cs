@@ -1,5 +1,5 @@
-// Plain stand-in for the Unity engine (not served): the members the mod calls, and what a run shows. No frames,
-// hierarchy or decoding: a coroutine runs through at once, a request ends when sent.
+// Plain stand-in for the Unity engine (not served): no frames, hierarchy or decoding; a coroutine runs through at
+// once, a request ends when sent.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -82,11 +82,10 @@ namespace UnityEngine
         public AudioClip clip;
         public readonly List<(AudioClip clip, float volume)> Played = new List<(AudioClip, float)>();
 
-        // A muted source plays nothing.
-        public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
-        {
-            if (!mute) Played.Add((clip, volumeScale));
-        }
+        // Mixed after the frame: a sound is silent only if its source is muted then.
+        public void PlayOneShot(AudioClip clip, float volumeScale = 1f) => Played.Add((clip, volumeScale));
+
+        public void Stop() => Played.Clear();
     }
 
     public enum ForceMode { Impulse }

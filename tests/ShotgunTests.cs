@@ -81,6 +81,9 @@ public class ShotgunTests : IDisposable
         Assert.Equal(("shotgun.wav", 0.5f), (source.Played[0].clip.name, source.Played[0].volume));
         Assert.Single(source.Played);
         Assert.False(source.mute);
+        source.mute = true;
+        source.GetComponent<Gun>().ShootGunRpc();
+        Assert.True(source.mute);
         ShotgunPlugin.Volume.Value = 150;
         Assert.Equal(1f, Fire(withSource: false).GetComponent<AudioSource>().Played[0].volume);
     }
