@@ -116,8 +116,8 @@ namespace ShotgunMod
                         // Each axis is offset by up to ±0.15 and the result normalized to unit
                         // length. With forward (0,0,1) and spread (0.15,0,0), the shot is angled
                         // about 8.5°.
-                        Vector3 firePug = __instance.transform.forward + spread;
-                        doShootMethod.Invoke(__instance, new object[] { firePug.normalized });
+                        Vector3 direction = __instance.transform.forward + spread;
+                        doShootMethod.Invoke(__instance, new object[] { direction.normalized });
                     }
                 }
 
