@@ -29,7 +29,7 @@ namespace ShotgunMod
                 Directory.CreateDirectory(shotgunDir);
             }
 
-            string wavePath = "";
+            string soundPath = "";
             string[] extensions = { ".wav", ".mp3", ".ogg" };
 
             // The first existing file in the order .wav, .mp3, .ogg is used.
@@ -38,15 +38,15 @@ namespace ShotgunMod
                 string checkPath = Path.Combine(shotgunDir, "shotgun" + ext);
                 if (File.Exists(checkPath))
                 {
-                    wavePath = checkPath;
+                    soundPath = checkPath;
                     break;
                 }
             }
 
             // If no file is found, CustomShotSound stays null and shots play no replacement sound.
-            if (!string.IsNullOrEmpty(wavePath))
+            if (!string.IsNullOrEmpty(soundPath))
             {
-                StartCoroutine(LoadAudio(wavePath));
+                StartCoroutine(LoadAudio(soundPath));
             }
 
             var harmony = new Harmony("ralrera.com.ShotgunMod");
